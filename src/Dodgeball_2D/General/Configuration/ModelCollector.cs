@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Microsoft.Xna.Framework.Content;
+using System.Xml.Serialization;
+
+namespace BrariTro.Episode1.Configuration
+{
+    [XmlRoot(ElementName="ModelCollector"), XmlInclude(typeof(ModelPreset))]
+    public class ModelCollector : List<ModelPreset>
+    {
+        public const string FILENAME = @"Configuration\ModelCollector.xml";
+
+        void LoadContent(ContentManager loader) { this.ForEach(mp => mp.LoadContent(loader)); }
+
+        public void SaveXML() { this.SaveXML(FILENAME); }
+
+        public ModelPreset this[string name]
+        {
+            get { return this.Single(p => p.ModelName == name); }
+        }
+
+        public static ModelCollector Deserialize(string filename)
+        {
+            using(var file = File.OpenRead(filename))
+            {
+                var mcol = new XmlSerializer(typeof(ModelCollector));
+                return mcol.Deserialize(file) as ModelCollector;
+            }
+        }
+
+        public static ModelCollector Load(ContentManager loader)
+        {
+            var mcol = Deserialize(FILENAME);
+            mcol.LoadContent(loader);
+
+            return mcol;
+        }
+
+        public void SaveXML(string filename)
+        {
+            var mcols = new XmlSerializer(typeof(ModelCollector));
+            using (var file = File.Open(filename, FileMode.Create, FileAccess.Write))
+            {
+                mcols.Serialize(file, this);
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Microsoft.Xna.Framework;
+
+namespace BrariTro.TextureMenu
+{
+
+
+   public interface IUpdateableItem
+   {
+      void Update(GameTime gt);
+   }
+
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace BrariTro.TextureMenu
+{
+
+   
+        [Serializable]
+        public enum TextAlignment
+        {
+            Left,
+            Center,
+            Right
+        }
+
+
+
+}
