@@ -26,7 +26,7 @@ namespace BrariTro.TextureMenu
         public static void DrawText(SpriteBatch spriteBatch, SpriteFont font, string text, Color textColor,
             Rectangle bounds, TextAlignment alignment, bool rescale)
         {
-            var scale = rescale ? new Vector2(MenuManager.ScaleX, MenuManager.ScaleY) : Vector2.One;
+            var scale = rescale ? new Vector2((float)MenuManager.ScaleX, (float)MenuManager.ScaleY) : Vector2.One;
             int textWidth = (int)(font.MeasureString(text).X * scale.X);
             var p = font.CenterString(text, bounds, scale.X, scale.Y);
 
@@ -59,7 +59,7 @@ namespace BrariTro.TextureMenu
 
         public static Texture2D CreateFillTexture(byte alpha)
         {
-            return CreateFillTexture(new Color(255, 255, 255, alpha), MenuManager.Current.GraphicsDevice);
+            return CreateFillTexture(new Color(255, 255, 255, (int)alpha), MenuManager.Current.GraphicsDevice);
         }
 
         /// <summary>

@@ -434,7 +434,7 @@ namespace BrariTro.TextureMenu
                         FinalizeUpdate();
 		}
 		
-		public bool HitTest(Keys key, int c)
+		public bool HitTest(Keys key, int c = int.MaxValue)
 		{
                         var state = ActualKeyboardState;
                         if (state.IsKeyDown(key))
@@ -448,7 +448,7 @@ namespace BrariTro.TextureMenu
                         return false;
 		}
 				
-		public bool HitTest(Buttons key, int c)
+		public bool HitTest(Buttons key, int c = int.MaxValue)
 		{
                         var state = ActualGamepadState;
                         if (state.IsButtonDown(key))
@@ -501,7 +501,7 @@ namespace BrariTro.TextureMenu
 			return false;
 		}
 
-		public bool HitTest(PCGamePadButtons key, int c) {
+		public bool HitTest(PCGamePadButtons key, int c = int.MaxValue) {
                         var state=ActualPCGamepadState;
                         if (state.IsButtonDown(key))
                         {
@@ -642,7 +642,7 @@ namespace BrariTro.TextureMenu
 
                         if (scaleX != 1 || scaleY != 1)
                         {
-                                foreach (var menu in Menus.Values)
+                                foreach (var menu in Menus.Values.Concat(PopUps.Values))
                                 {
                                         menu.Resized(scaleX, scaleY);
                                 }

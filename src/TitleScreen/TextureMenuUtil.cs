@@ -22,6 +22,12 @@ namespace BrariTro.TextureMenu
             }
         }
 
+        public override void LoadContent(Microsoft.Xna.Framework.Content.ContentManager loader)
+        {
+            if (!ContentLoaded) Options.ForEach(mp => mp.LoadContent(loader));
+            base.LoadContent(loader);
+        }
+
         public override void Resized(double ratioX, double ratioY)
         {
             base.Resized(ratioX, ratioY);

@@ -375,7 +375,7 @@ namespace BrariTro.TextureMenu
 		{
 			if (selectionMove == 0 || !HasEnabledItems) return;
 			int s = (SelectedItem + selectionMove) % MenuItems.Count;
-			if (s < 0) s = MenuItems.Count - 1;
+			if (s < 0) s += MenuItems.Count;
 			if (!MenuItems[s].IsEnabled)
 			{
 				if (selectionMove > 0) TraverseItems(selectionMove + 1);
@@ -393,7 +393,7 @@ namespace BrariTro.TextureMenu
 			if (SoundSelected != null) SoundSelected.Play();
 			MenuItems[SelectedItem].ItemSelected();
 			if (MenuItemActivated != null)
-				MenuItemActivated(last);
+				MenuItemActivated(MenuItems[SelectedItem]);
 		}
 		/// <summary>
 		/// (IDisposable) Gibt den geladenen Speicher dieses Menüs frei.
