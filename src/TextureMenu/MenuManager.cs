@@ -760,9 +760,9 @@ namespace BrariTro.TextureMenu
 		{
                         var relativeFolder = ContentPathEditor.StripContentFolderPath(folder);
                         MenuPaths = (from itm in Menus.Values select Path.Combine(relativeFolder, itm.Name + ".xml")).ToArray();
-                        PopupPaths = (from itm in PopUps.Values select Path.Combine(relativeFolder, itm.Name + ".xml")).ToArray();
+                        PopupPaths = (from itm in PopUps.Values where itm.Name != @"MessageBox" select Path.Combine(relativeFolder, itm.Name + ".xml")).ToArray();
 
-                        foreach (var itm in Menus.Values)
+                        foreach (var itm in Menus.Values.Concat(PopUps.Values))
                         {
                                 itm.SerializeXML(folder);
                         }

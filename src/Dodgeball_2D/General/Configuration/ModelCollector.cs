@@ -9,7 +9,7 @@ namespace BrariTro.Episode1.Configuration
     [XmlRoot(ElementName="ModelCollector"), XmlInclude(typeof(ModelPreset))]
     public class ModelCollector : List<ModelPreset>
     {
-        public const string FILENAME = @"Configuration\ModelCollector.xml";
+        public static readonly string FILENAME = Path.Combine("Configuration", "ModelCollector.xml");
 
         void LoadContent(ContentManager loader) { this.ForEach(mp => mp.LoadContent(loader)); }
 
