@@ -92,6 +92,12 @@ namespace BrariTro.TextureMenu
             }
         }
 
+        public override void Resized(double ratioX, double ratioY)
+        {
+            base.Resized(ratioX, ratioY);
+            this.ComputeTextureBounds();
+        }
+
         public override void Move(Point delta)
         {
             base.Move(delta);

@@ -120,6 +120,9 @@ namespace TextureMenu.Tests
 				Assert.Equal(new Rectangle(312, 87, 375, 45), manager.Displayables["buttonOptions"].Bounds);
 				Assert.Equal(new Rectangle(437, 350, 125, 45), manager.Displayables["buttonMBox1"].Bounds);
 				Assert.Equal(600, manager.BackgroundLayers[0].Bounds.Height);
+				manager.ShowMessageBox("Hi", false);
+				Assert.Equal(new Color(48, 112, 224), fixture.Draw()[280 * 1000 + 227]);
+				manager.HidePopup();
 				manager.ReloadManager();
 				while (manager.IsMoving)
 					manager.Update(new GameTime());
