@@ -632,7 +632,7 @@ namespace BrariTro.TextureMenu
                         ScaleX = (float)GraphicsDevice.Viewport.Width / (float)BaseWidth;
                         ScaleY= (float)GraphicsDevice.Viewport.Height/ (float)BaseHeight;
                         
-                        if (scaleX != 1)
+                        if (scaleX != 1 || scaleY != 1)
                         {
                                 foreach (var layer in BackgroundLayers)
                                 {
@@ -770,7 +770,9 @@ namespace BrariTro.TextureMenu
                         using (var writer=new FileStream(Path.Combine(folder, @"MenuManager.xml"),FileMode.Create,FileAccess.Write))
                         {
                                 var xs = new XmlSerializer(GetType());
-                                xs.Serialize(writer, this);
+                                MoveCoefficient *= 2; // Load halves it again
+                                try { xs.Serialize(writer, this); }
+                                finally { MoveCoefficient /= 2; }
                         }
 		}
 		

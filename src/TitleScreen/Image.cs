@@ -58,7 +58,7 @@ namespace BrariTro.TextureMenu
 
         public override void Dispose()
         {
-            if (!ContentLoaded)
+            if (ContentLoaded)
             {
                 if (this.texture != null)
                     this.texture.Dispose();

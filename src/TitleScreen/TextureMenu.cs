@@ -35,6 +35,7 @@ namespace BrariTro.TextureMenu
         {
             if (ContentLoaded)
                 texture.Dispose();
+            ContentLoaded = false;
         }
     }
 }

@@ -123,6 +123,15 @@ namespace TextureMenu.Tests
 			var image = pixels[100 * 800 + 695];
 			Assert.True(above.B > above.R);
 			Assert.True(image.R > image.B);
+
+			var rectangle = manager.Displayables["rectangleCredits"];
+			var logo = (ImageItem)manager.Displayables["imageLogo"];
+			rectangle.Dispose();
+			logo.Dispose();
+			Assert.True(logo.Texture.IsDisposed);
+			Assert.False(logo.ContentLoaded);
+			rectangle.LoadContent(null);
+			Assert.Equal(new Color(200, 60, 60), fixture.Draw()[100 * 800 + 100]);
 		}
 	}
 }

@@ -127,6 +127,8 @@ namespace TextureMenu.Tests
 				while (manager.IsMoving)
 					manager.Update(new GameTime());
 				Assert.Equal(new Rectangle(312, 87, 375, 45), manager.Displayables["buttonOptions"].Bounds);
+				fixture.Game.ChangeResolution("1000x400");
+				Assert.Equal(400, manager.BackgroundLayers[0].Bounds.Height);
 			}
 			finally
 			{

@@ -79,6 +79,8 @@ namespace TextureMenu.Tests
 			var actual = loaded.Menus.Values.Concat(loaded.PopUps.Values).ToDictionary(m => m.Name, m => m.MenuItems.Concat(m.InactiveItems).Select(i => i.ToString()).ToList());
 			Assert.Equal(expected, actual);
 			Assert.Equal("Main", loaded.ActualMenu);
+			Assert.Equal(60, saved.MoveCoefficient);
+			Assert.Equal(60, loaded.MoveCoefficient);
 		}
 	}
 }
