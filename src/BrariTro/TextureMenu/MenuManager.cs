@@ -294,31 +294,31 @@ namespace BrariTro.TextureMenu
 		}
 		
 		
-		private BrariTro.TextureMenu.Menu next;
-		private System.Collections.Generic.Stack<BrariTro.TextureMenu.Menu> history;
+		private Menu next;
+		private Stack<Menu> history;
 		private int deltaDir = -1;
-		private Microsoft.Xna.Framework.Content.ContentManager loader;
-		internal System.Int32 cycles;
-		private BrariTro.TextureMenu.Label messageBoxLabel;
-		private BrariTro.TextureMenu.ImageItem messageBoxInfo;
-		private BrariTro.TextureMenu.ImageItem messageBoxWarning;
-		private BrariTro.TextureMenu.Button messageBoxButton1;
-		private Microsoft.Xna.Framework.Point deltaMenu;
-		private System.Int32 moveCycles;
-		private Microsoft.Xna.Framework.Point oldDisplaySize;
-		private Nuclex.Input.InputManager input;
+		private ContentManager loader;
+		internal int cycles;
+		private Label messageBoxLabel;
+		private ImageItem messageBoxInfo;
+		private ImageItem messageBoxWarning;
+		private Button messageBoxButton;
+		private Point deltaMenu;
+		private int moveCycles;
+		private Point oldDisplaySize;
+		private InputManager input;
 
 		public MenuManager()
 		{
-			this.Menus = new System.Collections.Generic.Dictionary<System.String,BrariTro.TextureMenu.Menu>();
-			this.PopUps = new System.Collections.Generic.Dictionary<System.String,BrariTro.TextureMenu.Menu>();
-			this.Displayables = new System.Collections.Generic.Dictionary<System.String,BrariTro.TextureMenu.ADisplayable>(64);
-			if (BrariTro.TextureMenu.MenuManager.Current != null)
+			this.Menus = new Dictionary<string,Menu>();
+			this.PopUps = new Dictionary<string,Menu>();
+			this.Displayables = new Dictionary<string,ADisplayable>(64);
+			if (Current != null)
 			{
-                                BrariTro.TextureMenu.MenuManager.Current.Dispose();
+                                Current.Dispose();
 			}
-			BrariTro.TextureMenu.MenuManager.Current = this;
-			this.history = new System.Collections.Generic.Stack<BrariTro.TextureMenu.Menu>(8);
+			Current = this;
+			this.history = new Stack<Menu>(8);
 			if (ScaleX == 0d)
 			{
                                 ScaleX = 1;
@@ -329,13 +329,13 @@ namespace BrariTro.TextureMenu
 			}
 		}
 		
-		public void LoadContent(Microsoft.Xna.Framework.Content.ContentManager loader)
+		public void LoadContent(ContentManager loader)
 		{
 			this.loader=loader;
                         if (ContentLoaded == false)
                         {
                                 input = PCGamePad.input;
-                                FadeTexture = new Texture2D(BrariTro.TextureMenu.MenuManager.Current.GraphicsDevice, 1, 1);
+                                FadeTexture = new Texture2D(Current.GraphicsDevice, 1, 1);
                                 FadeTexture.SetData(new[] {Color.FromNonPremultiplied(8, 8, 8, 192)});
                                 NormalFont = loader.Load<SpriteFont>(@"menu\fonts\normal1");                              
                                 
@@ -363,35 +363,35 @@ namespace BrariTro.TextureMenu
 
                                 messageBoxInfo = Displayables["infoIconMBox"] as ImageItem;
                                 messageBoxWarning = Displayables["warningIconMBox"] as ImageItem;
-                                messageBoxLabel = (Displayables["labelMBox"] as Label);
-                                messageBoxButton1 = Displayables["buttonMBox1"] as Button;
+                                messageBoxLabel = Displayables["labelMBox"] as Label;
+                                messageBoxButton = Displayables["buttonMBox1"] as Button;
 
                                 foreach (var layer in BackgroundLayers)
                                 {
                                         layer.LoadContent(loader);
                                 }
 
-                                var listChangeResolution = (Displayables["listChangeResolution"] as AMenuItemList<string>);
+                                var listChangeResolution = Displayables["listChangeResolution"] as AMenuItemList<string>;
                                 listChangeResolution.Options.Clear();
 
                                 var distinct = from dm in SpriteBatch.GraphicsDevice.Adapter.SupportedDisplayModes
                                                where dm.Width > dm.Height
                                                orderby dm.Width, dm.Height
-                                               select new Microsoft.Xna.Framework.Point() { X = dm.Width, Y = dm.Height };
+                                               select new Point(dm.Width, dm.Height);
                                 foreach (var distinctMode in distinct.Distinct())
                                 {
                                     listChangeResolution.Options.Add(string.Format("{0}x{1}", distinctMode.X, distinctMode.Y));
                                 }
 
                                 ContentLoaded = true;
-                                NextMenu((Menus.Values.First().Name));
-                                Microsoft.Xna.Framework.Input.Touch.TouchPanel.EnabledGestures = GestureType.VerticalDrag | GestureType.HorizontalDrag | GestureType.Tap;
+                                NextMenu(Menus.Values.First().Name);
+                                TouchPanel.EnabledGestures = GestureType.VerticalDrag | GestureType.HorizontalDrag | GestureType.Tap;
                         }
 		}
 		
-		private void LoadScreen(ContentManager loader, string item, Dictionary<string,Menu> dict)
+		private void LoadScreen(ContentManager loader, string path, Dictionary<string,Menu> dict)
 		{
-                        var newMenu = Menu.DeserializeXML(item);
+                        var newMenu = Menu.DeserializeXML(path);
                         newMenu.LoadContent(loader);
                         dict.Add(newMenu.Name, newMenu);
                         
@@ -434,12 +434,11 @@ namespace BrariTro.TextureMenu
                         FinalizeUpdate();
 		}
 		
-		public bool HitTest(Keys key, int c = int.MaxValue)
+		public bool HitTest(Keys key, int repeatCycles = int.MaxValue)
 		{
-                        var state = ActualKeyboardState;
-                        if (state.IsKeyDown(key))
+                        if (ActualKeyboardState.IsKeyDown(key))
                         {
-                                if (!LastKeyboardState.IsKeyDown(key) || cycles > c)
+                                if (!LastKeyboardState.IsKeyDown(key) || cycles > repeatCycles)
                                 {
                                         cycles = 0;
                                         return true;
@@ -448,12 +447,11 @@ namespace BrariTro.TextureMenu
                         return false;
 		}
 				
-		public bool HitTest(Buttons key, int c = int.MaxValue)
+		public bool HitTest(Buttons key, int repeatCycles = int.MaxValue)
 		{
-                        var state = ActualGamepadState;
-                        if (state.IsButtonDown(key))
+                        if (ActualGamepadState.IsButtonDown(key))
                         {
-                                if (!LastGamepadState.IsButtonDown(key) || cycles > c)
+                                if (!LastGamepadState.IsButtonDown(key) || cycles > repeatCycles)
                                 {
                                         cycles = 0;
                                         return true;
@@ -462,11 +460,11 @@ namespace BrariTro.TextureMenu
                         return false;
 		}
 		
-		public bool TapTest(Microsoft.Xna.Framework.Rectangle bounds)
+		public bool TapTest(Rectangle bounds)
 		{
                         foreach (var gesture in ActualGestureSamples)
                         {
-                                if (gesture.GestureType == GestureType.Tap && (bounds.ContainsRounded(gesture.Position)))
+                                if (gesture.GestureType == GestureType.Tap && bounds.ContainsRounded(gesture.Position))
                                 {
                                         return true;
                                 }
@@ -474,38 +472,34 @@ namespace BrariTro.TextureMenu
                         return false;
 		}
 		
-		public bool MouseUpTest(Microsoft.Xna.Framework.Rectangle bounds)
+		public bool MouseUpTest(Rectangle bounds)
 		{
-			var lm = LastMouseState;
-			if (lm.LeftButton == ButtonState.Pressed)
+			if (LastMouseState.LeftButton == ButtonState.Pressed)
 			{
-				var m = ActualMouseState;
-				if (m.LeftButton == ButtonState.Released)
+				if (ActualMouseState.LeftButton == ButtonState.Released)
 				{
-					if (bounds.ContainsRounded(new Microsoft.Xna.Framework.Vector2(LastMouseState.X, LastMouseState.Y)))
+					if (bounds.ContainsRounded(new Vector2(LastMouseState.X, LastMouseState.Y)))
 					{
-						return bounds.ContainsRounded(new Microsoft.Xna.Framework.Vector2(ActualMouseState.X, ActualMouseState.Y));
+						return bounds.ContainsRounded(new Vector2(ActualMouseState.X, ActualMouseState.Y));
 					}
 				}
 			}
 			return false;
 		}
 		
-		public bool MouseDownTest(Microsoft.Xna.Framework.Rectangle bounds)
+		public bool MouseDownTest(Rectangle bounds)
 		{
-			var m = ActualMouseState;
-			if (m.LeftButton == ButtonState.Pressed)
+			if (ActualMouseState.LeftButton == ButtonState.Pressed)
 			{
-				return (bounds.ContainsRounded(new Microsoft.Xna.Framework.Vector2(ActualMouseState.X, ActualMouseState.Y)));
+				return bounds.ContainsRounded(new Vector2(ActualMouseState.X, ActualMouseState.Y));
 			}
 			return false;
 		}
 
-		public bool HitTest(PCGamePadButtons key, int c = int.MaxValue) {
-                        var state=ActualPCGamepadState;
-                        if (state.IsButtonDown(key))
+		public bool HitTest(PCGamePadButtons key, int repeatCycles = int.MaxValue) {
+                        if (ActualPCGamepadState.IsButtonDown(key))
                         {
-                                if (!LastPCGamepadState.IsButtonDown(key) || cycles > c)
+                                if (!LastPCGamepadState.IsButtonDown(key) || cycles > repeatCycles)
                                 {
                                         cycles = 0;
                                         return true;
@@ -556,22 +550,22 @@ namespace BrariTro.TextureMenu
                         else
                         {
                                 moveCycles = 0;
-                                int num = GraphicsDevice.Viewport.Width * MoveCoefficient;
+                                int slideDistance = GraphicsDevice.Viewport.Width * MoveCoefficient;
                                 foreach (var layer in BackgroundLayers)
                                 {
                                         layer.Bounds.Offset(-next.Position.X, 0);
                                         if (layer.Direction == 1)
                                         {
-                                                layer.Bounds = new Microsoft.Xna.Framework.Rectangle(0, layer.Bounds.Y, layer.Bounds.Width, layer.Bounds.Height);
+                                                layer.Bounds = new Rectangle(0, layer.Bounds.Y, layer.Bounds.Width, layer.Bounds.Height);
                                         }
                                         else
                                         {                                             
-                                                layer.Bounds=new Microsoft.Xna.Framework.Rectangle(-num/layer.MoveCoefficient, layer.Bounds.Y, layer.Bounds.Width, layer.Bounds.Height);
+                                                layer.Bounds=new Rectangle(-slideDistance/layer.MoveCoefficient, layer.Bounds.Y, layer.Bounds.Width, layer.Bounds.Height);
                                         }
                                         layer.Direction = layer.Direction * -1;
                                 }
-                                this[ActualMenu].SetPosition(Microsoft.Xna.Framework.Point.Zero);
-                                next.SetPosition(Microsoft.Xna.Framework.Point.Zero);
+                                this[ActualMenu].SetPosition(Point.Zero);
+                                next.SetPosition(Point.Zero);
                                 ActualMenu = next.Name;
                                 next = null;
                                 deltaDir *= -1;
@@ -626,11 +620,11 @@ namespace BrariTro.TextureMenu
 		
 		public void Resized()
 		{
-                        var scaleX = (double)GraphicsDevice.Viewport.Width / (double)oldDisplaySize.X;
-                        var scaleY = (double)GraphicsDevice.Viewport.Height / (double)oldDisplaySize.Y;
+                        var scaleX = (double)GraphicsDevice.Viewport.Width / oldDisplaySize.X;
+                        var scaleY = (double)GraphicsDevice.Viewport.Height / oldDisplaySize.Y;
                         
-                        ScaleX = (float)GraphicsDevice.Viewport.Width / (float)BaseWidth;
-                        ScaleY= (float)GraphicsDevice.Viewport.Height/ (float)BaseHeight;
+                        ScaleX = (float)GraphicsDevice.Viewport.Width / BaseWidth;
+                        ScaleY= (float)GraphicsDevice.Viewport.Height/ BaseHeight;
                         
                         if (scaleX != 1 || scaleY != 1)
                         {
@@ -682,9 +676,9 @@ namespace BrariTro.TextureMenu
                                 {
                                         history.Push(this[ActualMenu]);
                                 }
-                                var point = new Microsoft.Xna.Framework.Point(-1 * this.deltaDir * GraphicsDevice.Viewport.Width, 0);
+                                var point = new Point(-1 * this.deltaDir * GraphicsDevice.Viewport.Width, 0);
                                 next.SetPosition(point);
-                                deltaMenu = new Microsoft.Xna.Framework.Point((this.deltaDir * GraphicsDevice.Viewport.Width) / MoveCoefficient, 0);
+                                deltaMenu = new Point((this.deltaDir * GraphicsDevice.Viewport.Width) / MoveCoefficient, 0);
                                 moveCycles = 0;
                         }
                         else
@@ -710,20 +704,19 @@ namespace BrariTro.TextureMenu
                         PopUps.Clear();
                         ContentLoaded = false;
                         LoadContent(loader);
-                        oldDisplaySize = new Microsoft.Xna.Framework.Point(BaseWidth, BaseHeight);
+                        oldDisplaySize = new Point(BaseWidth, BaseHeight);
                         Resized();
 		}
 		
 		public void SetOldSize()
 		{
-                        oldDisplaySize = new Microsoft.Xna.Framework.Point(GraphicsDevice.Viewport.Width, GraphicsDevice.Viewport.Height);
+                        oldDisplaySize = new Point(GraphicsDevice.Viewport.Width, GraphicsDevice.Viewport.Height);
 		}
 		
 		public static MenuManager Load(Stream input, Game game, GraphicsDevice graphicsDevice, SpriteBatch spriteBatch, ContentManager loader)
 		{
-                        MenuManager result = null;
                         var menuManagerSerializer = new XmlSerializer(typeof(MenuManager));
-                        result = menuManagerSerializer.Deserialize(input) as MenuManager;
+                        var result = menuManagerSerializer.Deserialize(input) as MenuManager;
                         result.Game = game;
                         result.GraphicsDevice = graphicsDevice;
                         result.SpriteBatch = spriteBatch;
@@ -745,7 +738,7 @@ namespace BrariTro.TextureMenu
                         this[ActualMenu].Deactivated();
                         ActualMenu = name;
                         this[ActualMenu].Activated();
-                        this[ActualMenu].SetPosition(Microsoft.Xna.Framework.Point.Zero);
+                        this[ActualMenu].SetPosition(Point.Zero);
                         if (clearHist)
                                 history.Clear();
 
@@ -778,9 +771,9 @@ namespace BrariTro.TextureMenu
 		
 		public void HidePopup()
 		{
-                        bool flag = DisplayPopUp;
+                        bool wasDisplayed = DisplayPopUp;
                         DisplayPopUp = false;
-                        if (flag && PopUpHidden != null)
+                        if (wasDisplayed && PopUpHidden != null)
                         {
                             PopUpHidden(ActivePopUp);
                         }
@@ -793,7 +786,7 @@ namespace BrariTro.TextureMenu
                         this.DisplayPopUp = true;
 		}
 		public void ShowMessageBox(string text, bool warning) {
-                        this.messageBoxButton1.Visible = true;
+                        this.messageBoxButton.Visible = true;
                         this.messageBoxLabel.Text = text;
                         messageBoxInfo.Visible = !warning;
                         messageBoxWarning.Visible = warning;
@@ -801,7 +794,7 @@ namespace BrariTro.TextureMenu
 		}
 		public void ShowModalMessageBox(string text, bool warning) {
                         this.ShowMessageBox(text, warning);
-                        this.messageBoxButton1.Visible = false;
+                        this.messageBoxButton.Visible = false;
 		}
 	}
 }
