@@ -24,25 +24,25 @@ namespace BrariTro.Episode1.Configuration
         {
             using(var file = File.OpenRead(filename))
             {
-                var mcol = new XmlSerializer(typeof(ModelCollector));
-                return mcol.Deserialize(file) as ModelCollector;
+                var xs = new XmlSerializer(typeof(ModelCollector));
+                return xs.Deserialize(file) as ModelCollector;
             }
         }
 
         public static ModelCollector Load(ContentManager loader)
         {
-            var mcol = Deserialize(FILENAME);
-            mcol.LoadContent(loader);
+            var collector = Deserialize(FILENAME);
+            collector.LoadContent(loader);
 
-            return mcol;
+            return collector;
         }
 
         public void SaveXML(string filename)
         {
-            var mcols = new XmlSerializer(typeof(ModelCollector));
+            var xs = new XmlSerializer(typeof(ModelCollector));
             using (var file = File.Open(filename, FileMode.Create, FileAccess.Write))
             {
-                mcols.Serialize(file, this);
+                xs.Serialize(file, this);
             }
         }
     }

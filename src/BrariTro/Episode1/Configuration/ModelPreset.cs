@@ -73,9 +73,9 @@ public class ModelPreset : ILoadable
     }
 
 
-    public TextureItem this[int meshId]
+    public TextureItem this[int index]
     {
-        get { return Textures[meshId]; }
+        get { return Textures[index]; }
     }
 
 

@@ -9,7 +9,7 @@ namespace BrariTro.Episode1.Configuration
 	using BrariTro.TextureMenu;
 
 
-	public class TextureItem : BrariTro.TextureMenu.ILoadable , IDisposable
+	public class TextureItem : ILoadable , IDisposable
 	{
 		[Browsable(false)]
 		[XmlIgnore]
@@ -43,7 +43,7 @@ namespace BrariTro.Episode1.Configuration
 			get;
 			set;
 		}
-		public void LoadContent(Microsoft.Xna.Framework.Content.ContentManager loader)
+		public void LoadContent(ContentManager loader)
 		{
                         if (ContentLoaded == false)
                         {

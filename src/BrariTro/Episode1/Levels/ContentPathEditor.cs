@@ -16,14 +16,14 @@ namespace BrariTro.Episode1.Levels
 		{
 			if (context.PropertyDescriptor.PropertyType == typeof(string))
 			{
-				using (OpenFileDialog fs = new OpenFileDialog())
+				using (OpenFileDialog dialog = new OpenFileDialog())
 				{
-					fs.Title = "Select content file";
-					fs.InitialDirectory = Path.GetFullPath("Content");
-					fs.Filter = "XNA Content (*.xnb)|*.xnb|All Files|*.*";
-					if (fs.ShowDialog() == DialogResult.OK)
+					dialog.Title = "Select content file";
+					dialog.InitialDirectory = Path.GetFullPath("Content");
+					dialog.Filter = "XNA Content (*.xnb)|*.xnb|All Files|*.*";
+					if (dialog.ShowDialog() == DialogResult.OK)
 					{
-						return StripContentFolderPath(fs.FileName);					
+						return StripContentFolderPath(dialog.FileName);					
 					}
 				}
 			}
