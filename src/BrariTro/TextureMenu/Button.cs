@@ -80,7 +80,7 @@ namespace BrariTro.TextureMenu
             set;
         }
 
-        #region ICanLoadContent Members
+        #region ILoadable Members
 
         public override void LoadContent(ContentManager loader)
         {
@@ -97,7 +97,7 @@ namespace BrariTro.TextureMenu
         }
         #endregion
 
-        #region ICanDrawItself Members
+        #region IDisplayable Members
 
         public override void Draw(SpriteBatch spriteBatch, Color tint)
         {
@@ -126,7 +126,7 @@ namespace BrariTro.TextureMenu
 
         #endregion
 
-        #region IScreenItem Members
+        #region AMenuItem Members
 
         public override void ItemLeft()
         {

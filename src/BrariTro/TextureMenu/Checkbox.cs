@@ -64,7 +64,7 @@ namespace BrariTro.TextureMenu
 
         public event Action<Checkbox> CheckedChanged;
 
-        public override void Draw(Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch, Color tint)
+        public override void Draw(SpriteBatch spriteBatch, Color tint)
         {
             base.Draw(spriteBatch, tint);
 
@@ -117,9 +117,9 @@ namespace BrariTro.TextureMenu
         {
             if (MenuManager.Current.HitTest(Keys.Space, 61) || MenuManager.Current.HitTest(Buttons.BigButton, 61) || MenuManager.Current.HitTest(PCGamePadButtons.A, 61))
             {
-                bool pastState = !IsChecked;
+                bool toggledState = !IsChecked;
                 Owner.ActionPerformed();
-                IsChecked = pastState;
+                IsChecked = toggledState;
             }
         }
     }

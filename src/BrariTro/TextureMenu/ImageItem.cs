@@ -72,8 +72,8 @@ namespace BrariTro.TextureMenu
             {
                 if (FitToSize)
                 {
-                    double w = (double)Bounds.Width / (double)texture.Width;
-                    double h = (double)Bounds.Height / (double)texture.Height;
+                    double w = (double)Bounds.Width / texture.Width;
+                    double h = (double)Bounds.Height / texture.Height;
 
                     double ratio = Math.Min(h, w);
 

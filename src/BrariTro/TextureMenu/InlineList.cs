@@ -53,7 +53,7 @@ namespace BrariTro.TextureMenu
 				{
 					spriteBatch.Draw(ArrowTexture, prevItemBounds, tint);
 					Rectangle r = prevItemBounds.OffsetXY(Bounds.Width, prevItemBounds.Height);
-					spriteBatch.Draw(ArrowTexture, r, null, tint, (float)Math.PI, new Vector2(0, 0), SpriteEffects.None, 0);
+					spriteBatch.Draw(ArrowTexture, r, null, tint, MathHelper.Pi, Vector2.Zero, SpriteEffects.None, 0);
 				}
 		}
 		[XmlIgnore] public bool HasValues { get { return Options != null && Options.Count > 0; } }

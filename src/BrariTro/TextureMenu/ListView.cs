@@ -80,7 +80,7 @@ namespace BrariTro.TextureMenu
 
             spriteBatch.Draw(backgroundTexture, Bounds, tint);
 
-            Vector2 position = new Vector2((float)contentBounds.X, (float)contentBounds.Y);
+            Vector2 position = new Vector2(contentBounds.X, contentBounds.Y);
             
             for (int i = firstVisible; i < firstVisible + visibleCount && i < Options.Count; i++)
             {

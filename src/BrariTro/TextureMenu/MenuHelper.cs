@@ -108,7 +108,7 @@ namespace BrariTro.TextureMenu
                             new Rectangle((int)p2.X, (int)p2.Y, 20, height - 1),
                             default(Rectangle?),
                             fill,
-                            rot + (float)Math.PI / 8,
+                            rot + MathHelper.Pi / 8,
                             Vector2.Zero,
                             SpriteEffects.None,
                             0);
@@ -117,7 +117,7 @@ namespace BrariTro.TextureMenu
                         new Rectangle((int)p2.X, (int)p2.Y, 20, height - 1),
                         default(Rectangle?),
                         fill,
-                        rot - (float)Math.PI / 8,
+                        rot - MathHelper.Pi / 8,
                         Vector2.Zero,
                         SpriteEffects.None,
                         0);

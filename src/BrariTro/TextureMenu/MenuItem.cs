@@ -31,11 +31,11 @@ namespace BrariTro.TextureMenu
             method.Invoke(target, args);
        }
 
-        public void PerformStatic(Type tp)
+        public void PerformStatic(Type type)
         {
             object[] args = Param != null ? new object[] { Param } : null;
 
-            tp.InvokeMember(Method,
+            type.InvokeMember(Method,
                 System.Reflection.BindingFlags.Static |
                 System.Reflection.BindingFlags.Public |
                 System.Reflection.BindingFlags.InvokeMethod, null, null, args);

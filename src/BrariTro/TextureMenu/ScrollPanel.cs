@@ -52,12 +52,7 @@ namespace BrariTro.TextureMenu
         public override void Draw(SpriteBatch spriteBatch, Color tint)
         {
             foreach (var item in Items)
-            {
-                var visibleWhole = true;
-
-                if (visibleWhole)
-                    item.Draw(spriteBatch, tint);
-            }
+                item.Draw(spriteBatch, tint);
         }
 
         public void Update(GameTime gt)

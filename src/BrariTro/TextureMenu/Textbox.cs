@@ -20,7 +20,7 @@ namespace BrariTro.TextureMenu
 {
     [Serializable] public class Textbox : AMenuItem, IUpdateableItem
     {
-        [NonSerialized] Texture2D Cursor, Farme;
+        [NonSerialized] Texture2D Cursor, Frame;
 
         [Category("Path"), EditorBrowsable(EditorBrowsableState.Always),
             Editor(typeof(ContentPathEditor), typeof(UITypeEditor)), XmlAttribute]
@@ -50,7 +50,7 @@ namespace BrariTro.TextureMenu
                 cursorPosition = Text.Length;
 
                 Cursor = loader.Load<Texture2D>("menu\\textbox_cursor");
-                Farme = loader.Load<Texture2D>("menu\\textbox_frame");
+                Frame = loader.Load<Texture2D>("menu\\textbox_frame");
                 font = MenuHelper.LoadFontOrDefault(loader, FontPath);
                 ContentLoaded = true;
             }
@@ -95,7 +95,7 @@ namespace BrariTro.TextureMenu
 
             var textBound = new Rectangle(Bounds.X + 3, Bounds.Y + 3, Bounds.Width - 6, Bounds.Height - 6);
 
-            spriteBatch.Draw(Farme, Bounds, tint);
+            spriteBatch.Draw(Frame, Bounds, tint);
 
             if (IsSelected)
             {

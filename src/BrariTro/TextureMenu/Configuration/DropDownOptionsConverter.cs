@@ -18,10 +18,10 @@ namespace BrariTro.TextureMenu.Configuration
 
         }
 
-        private StandardValuesCollection GetPublicMethods(Type tp)
+        private StandardValuesCollection GetPublicMethods(Type type)
         {
-            var tmp = tp.GetMethods().Where(itm => itm.IsPublic).Select(itm => itm.Name).Distinct().ToArray();
-            return new StandardValuesCollection(tmp);
+            var names = type.GetMethods().Where(itm => itm.IsPublic).Select(itm => itm.Name).Distinct().ToArray();
+            return new StandardValuesCollection(names);
         }
 
         private StandardValuesCollection standardValues;
