@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using BrariTro.TextureMenu;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -61,6 +64,8 @@ namespace TextureMenu.Tests
 			text.MaxLength = 5;
 			Press(text, Keys.A);
 			Assert.Equal("Playe", text.Text);
+			text.Dispose();
+			Assert.True(((Texture2D)typeof(Textbox).GetField("Frame", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(text)).IsDisposed);
 		}
 
 		[Fact]
@@ -80,6 +85,13 @@ namespace TextureMenu.Tests
 			Assert.Equal(new Color(60, 90, 200), pixels[290 * 800 + 590]);
 			list.TraverseItems(10);
 			Assert.Equal("Nightmare", list.Action.Param);
+
+			list.TraverseItems(-10);
+			var click = new MouseState(300, 275, 0, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released);
+			typeof(MenuManager).GetProperty(nameof(MenuManager.ActualMouseState)).SetValue(manager, click);
+			manager.LastMouseState = new MouseState(300, 275, 0, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released);
+			list.Update(new GameTime());
+			Assert.Equal("Normal", list.Action.Param);
 		}
 
 		[Fact]
@@ -92,12 +104,20 @@ namespace TextureMenu.Tests
 			Assert.Equal("800x480", list.Action.Param);
 			options.Deactivated();
 			Assert.Equal("640x480", list.SelectedValue);
+			Assert.Equal("640x480", list.Action.Param);
 
 			manager.SetMenu("Options");
 			list.PreviousItem();
 			list.SettingsApplied();
 			options.Deactivated();
 			Assert.Equal("1024x600", list.SelectedValue);
+			list.SelectedIndex = -4;
+			Assert.Equal("1024x600", list.SelectedValue);
+
+			list.Dispose();
+			list.LoadContent(fixture.NewContent());
+			var activated = (Delegate)typeof(Menu).GetField("MenuActivated", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(options);
+			Assert.Equal(2, activated.GetInvocationList().Length);
 		}
 
 		[Fact]
@@ -132,6 +152,19 @@ namespace TextureMenu.Tests
 			Assert.False(logo.ContentLoaded);
 			rectangle.LoadContent(null);
 			Assert.Equal(new Color(200, 60, 60), fixture.Draw()[100 * 800 + 100]);
+
+			var error = new StringWriter();
+			var old = Console.Error;
+			Console.SetError(error);
+			try
+			{
+				new ImageItem { TexturePath = "images/none" }.LoadContent(fixture.NewContent());
+			}
+			finally
+			{
+				Console.SetError(old);
+			}
+			Assert.Contains("LOAD FAILURE: images/none", error.ToString());
 		}
 	}
 }

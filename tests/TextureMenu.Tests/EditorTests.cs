@@ -60,6 +60,9 @@ namespace TextureMenu.Tests
 			var label = new Label();
 			Assert.Equal(new Color(255, 128, 0), Edit(new ColorEditor(), label, "TextColor", Color.White, "#FF8000\n"));
 			Assert.Equal(Color.White, Edit(new ColorEditor(), label, "TextColor", Color.White, "\n"));
+			var list = new InlineStringList();
+			var editor = (System.Drawing.Design.UITypeEditor)TypeDescriptor.GetProperties(list)["SelectionColor"].GetEditor(typeof(System.Drawing.Design.UITypeEditor));
+			Assert.Equal(new Color(255, 128, 0), Edit(editor, list, "SelectionColor", Color.White, "#FF8000\n"));
 		}
 
 		[Fact]

@@ -153,11 +153,14 @@ namespace TextureMenu.Tests
 		{
 			var button = manager.Displayables["buttonOptions"];
 			var sky = manager.BackgroundLayers[0];
+			var credits = (ScrollPanel)manager.Displayables["scrollCredits"];
 			manager.Dispose();
 			Assert.Empty(manager.Menus);
 			Assert.Empty(manager.Displayables);
 			Assert.False(button.ContentLoaded);
 			Assert.True(sky.Texture.IsDisposed);
+			Assert.False(credits.ContentLoaded);
+			Assert.False(credits.Items[0].ContentLoaded);
 		}
 	}
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Xml.Serialization;
-using BrariTro.Episode1.Levels;
+using BrariTro.TextureMenu.Configuration;
 using BrariTro.Util;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -29,13 +29,13 @@ namespace BrariTro.TextureMenu
 		/// <summary>
 		/// Farbe beim Zeichnen.
 		/// </summary>
-		[XmlElement, Category("Colors"), Editor(typeof(ContentPathEditor), typeof(UITypeEditor)),
+		[XmlElement, Category("Colors"), Editor(typeof(ColorEditor), typeof(UITypeEditor)),
          EditorBrowsable(EditorBrowsableState.Always)]
 		public Color TextColor { get; set; }
 		/// <summary>
 		/// Farbe beim Zeichnen eines selektierten Items.
 		/// </summary>
-		[XmlElement, Category("Colors"), Editor(typeof(ContentPathEditor), typeof(UITypeEditor)),
+		[XmlElement, Category("Colors"), Editor(typeof(ColorEditor), typeof(UITypeEditor)),
 		 EditorBrowsable(EditorBrowsableState.Always)]
 		public Color SelectionColor { get; set; }
         /// <summary>

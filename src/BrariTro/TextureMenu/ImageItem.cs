@@ -50,8 +50,9 @@ namespace BrariTro.TextureMenu
                         Texture = loader.Load<Texture2D>(this.TexturePath);
                     ContentLoaded = true;
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    Console.Error.WriteLine(String.Format("LOAD FAILURE: {0}\n{1}", TexturePath, e));
                 }
             }
         }

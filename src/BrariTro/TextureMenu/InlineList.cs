@@ -71,7 +71,10 @@ namespace BrariTro.TextureMenu
 		void Owner_MenuDeactivated(object sender, EventArgs e)
 		{
 			if (valChanged)
+			{
 				SelectedIndex = selIndex;
+				if (HasValues && Action != null && !IgnoreParam) Action.Param = SelectedValue.ToString();
+			}
 		}
 		/// <summary>
 		/// Raised, wenn das Owner-Menü aktiviert wird.
@@ -106,7 +109,7 @@ namespace BrariTro.TextureMenu
 		{
 			get
 			{
-				if (SelectedIndex < 0) SelectedIndex = Options.Count + (SelectedIndex % (Options.Count + 1));
+				if (SelectedIndex < 0) SelectedIndex = Options.Count + (SelectedIndex % Options.Count);
 				if (SelectedIndex >= Options.Count) SelectedIndex = SelectedIndex % Options.Count;
 				return Options[SelectedIndex];
 			}
@@ -150,6 +153,8 @@ namespace BrariTro.TextureMenu
 			if (!ContentLoaded) return;
 			if (SelectionSound != null) SelectionSound.Dispose();
 			ArrowTexture.Dispose();
+			Owner.MenuActivated -= Owner_MenuActivated;
+			Owner.MenuDeactivated -= Owner_MenuDeactivated;
 			ContentLoaded = false;
 		}
 		#endregion

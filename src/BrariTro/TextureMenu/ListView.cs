@@ -60,7 +60,7 @@ namespace BrariTro.TextureMenu
             for (int i = firstVisible; i < firstVisible + visibleCount && i < Options.Count; i++)
             {
 
-                Rectangle bounds = new Rectangle(Bounds.X, Bounds.Y + (i - firstVisible) * ItemHeight, Bounds.Width, ItemHeight);
+                Rectangle bounds = new Rectangle(contentBounds.X, contentBounds.Y + (i - firstVisible) * ItemHeight, contentBounds.Width, ItemHeight);
 
                 bool focus = MenuManager.Current.MouseUpTest(bounds) || MenuManager.Current.TapTest(bounds);
 

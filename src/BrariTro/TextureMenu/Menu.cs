@@ -403,6 +403,9 @@ namespace BrariTro.TextureMenu
 			if (!ContentLoaded) return;
 			foreach (AMenuItem mi in MenuItems)
 				mi.Dispose();
+			foreach (ADisplayable d in InactiveItems)
+				d.Dispose();
+			SelectionTexture.Dispose();
 			try
 			{
 				SoundPushed.Dispose();

@@ -39,14 +39,18 @@ namespace BrariTro.TextureMenu
             {
                 foreach (var item in Items)
                     item.LoadContent(loader);
+                ContentLoaded = true;
             }
         }
 
         public override void Dispose()
         {
             if (ContentLoaded)
+            {
                 foreach (var item in Items)
                     item.Dispose();
+                ContentLoaded = false;
+            }
         }
 
         public override void Draw(SpriteBatch spriteBatch, Color tint)

@@ -84,6 +84,7 @@ namespace BrariTro.TextureMenu
             if (ContentLoaded)
             {
                 this.Cursor.Dispose();
+                this.Frame.Dispose();
                 this.ContentLoaded = false;
             }
         }
