@@ -52,8 +52,9 @@ namespace BrariTro.Episode1.Configuration
                                         Texture = loader.Load<Texture2D>(Path);
                                         ContentLoaded = true;
                                 }
-                                catch
+                                catch (Exception e)
                                 {
+                                        Console.Error.WriteLine(String.Format("LOAD FAILURE: {0}\n{1}", Path, e));
                                 }
                         }
 		}
