@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using BrariTro.TextureMenu;
 using Microsoft.Xna.Framework;
@@ -153,18 +152,7 @@ namespace TextureMenu.Tests
 			rectangle.LoadContent(null);
 			Assert.Equal(new Color(200, 60, 60), fixture.Draw()[100 * 800 + 100]);
 
-			var error = new StringWriter();
-			var old = Console.Error;
-			Console.SetError(error);
-			try
-			{
-				new ImageItem { TexturePath = "images/none" }.LoadContent(fixture.NewContent());
-			}
-			finally
-			{
-				Console.SetError(old);
-			}
-			Assert.Contains("LOAD FAILURE: images/none", error.ToString());
+			Assert.Contains("LOAD FAILURE: images/none", GameFixture.ErrorOf(() => new ImageItem { TexturePath = "images/none" }.LoadContent(fixture.NewContent())));
 		}
 	}
 }

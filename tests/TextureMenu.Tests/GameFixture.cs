@@ -60,6 +60,25 @@ namespace TextureMenu.Tests
 			manager.LastKeyboardState = new KeyboardState();
 		}
 
+		/// <summary>
+		/// Runs the action and returns what it wrote to standard error.
+		/// </summary>
+		public static string ErrorOf(Action action)
+		{
+			var error = new StringWriter();
+			var old = Console.Error;
+			Console.SetError(error);
+			try
+			{
+				action();
+			}
+			finally
+			{
+				Console.SetError(old);
+			}
+			return error.ToString();
+		}
+
 		public void Dispose()
 		{
 			Game.Dispose();

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using BrariTro.TextureMenu;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
@@ -104,18 +103,8 @@ namespace TextureMenu.Tests
 		[Fact]
 		public void FailingActionIsReportedAndTheGameGoesOn()
 		{
-			var error = new StringWriter();
-			var old = Console.Error;
-			Console.SetError(error);
-			try
-			{
-				main.ActionPerformed(new Button { Action = new MenuItemAction { Target = "Manager", Method = "NoSuchMethod" } });
-			}
-			finally
-			{
-				Console.SetError(old);
-			}
-			Assert.Contains("INVOCATION FAILURE: Manager.NoSuchMethod", error.ToString());
+			var failure = new Button { Action = new MenuItemAction { Target = "Manager", Method = "NoSuchMethod" } };
+			Assert.Contains("INVOCATION FAILURE: Manager.NoSuchMethod", GameFixture.ErrorOf(() => main.ActionPerformed(failure)));
 			Perform("buttonCredits");
 			Assert.True(manager.IsMoving);
 		}

@@ -41,18 +41,7 @@ namespace TextureMenu.Tests
 			Assert.True(preset.Preview.IsDisposed);
 			Assert.False(preset["body"].ContentLoaded);
 
-			var error = new StringWriter();
-			var old = Console.Error;
-			Console.SetError(error);
-			try
-			{
-				new TextureItem { Path = "models/none" }.LoadContent(fixture.NewContent());
-			}
-			finally
-			{
-				Console.SetError(old);
-			}
-			Assert.Contains("LOAD FAILURE: models/none", error.ToString());
+			Assert.Contains("LOAD FAILURE: models/none", GameFixture.ErrorOf(() => new TextureItem { Path = "models/none" }.LoadContent(fixture.NewContent())));
 		}
 
 		[Fact]
